@@ -1,0 +1,7 @@
+namespace TelmeNo.Contracts
+{
+    public interface IAppVersionProvider
+    {
+        string AppVersion { get; }
+    }
+}

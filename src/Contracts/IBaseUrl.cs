@@ -1,0 +1,7 @@
+namespace TelmeNo.Contracts
+{
+    public interface IBaseUrl
+    {
+        string Get();
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelmeNo.Contracts
+{
+    public interface IExist
+    {
+        void Close_App();
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelmeNo.Contracts
+{
+	public interface IFileAccessHelper
+	{
+		string GetLocalFilePath(string filename);
+	}
+}

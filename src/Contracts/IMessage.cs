@@ -1,0 +1,9 @@
+namespace TelmeNo.Contracts
+{
+    public interface IMessage
+    {
+        void LongAlert(string message);
+        void ShortAlert(string message);
+
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace TelmeNo.Contracts
+{
+    public interface ISQLite
+    {
+        SQLiteConnection GetConnection();
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+namespace TelmeNo
+{
+    public enum MenuType
+    {
+        Home,
+        AddListing,
+        OurVerticals,
+        About,
+        Version
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelmeNo.Model
+{
+    public class BizCount
+    {
+        public int TotalCount { get; set; }
+    }
+}

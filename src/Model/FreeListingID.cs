@@ -1,0 +1,7 @@
+namespace TelmeNo.Model
+{
+    public class FreeListingID
+    {
+        public int id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelmeNo.Model
+{
+    public class ImageUri
+    {
+        public string uri { get; set; }
+    }
+}

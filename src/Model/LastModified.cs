@@ -1,0 +1,6 @@
+namespace TelmeNo.Model
+{
+    class LastModified
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace TelmeNo.Model
+{
+    public class SocialProfile
+    {
+        public string Type { get; set; }
+        public string URL { get; set; }
+
+    }
+}

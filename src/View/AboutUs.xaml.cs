@@ -1,0 +1,37 @@
+using System;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TelmeNo.View
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class AboutUs : ContentPage
+	{
+		public AboutUs ()
+		{
+			InitializeComponent ();
+
+            //Make the text label clickable
+            var MMRDrsLabel= new TapGestureRecognizer();
+            MMRDrsLabel.Tapped += (s, e) => {
+				Device.OpenUri(new Uri("http://www.mmrdrs.example"));
+            };
+			// add to object, which was defined in .xaml file
+			lblmmrd.GestureRecognizers.Add(MMRDrsLabel);
+
+
+
+            Title = "About Us";
+
+
+
+
+		}
+        protected override bool OnBackButtonPressed()
+        {
+            this.Navigation.PopAsync();
+            return true;
+        }
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using TelmeNo.Helper;
+using TelmeNo.Model;
+using TelmeNo.Repositories;
+
+namespace TelmeNo.View
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class BrandList : ContentPage
+	{
+		private BrandRepository bRepository = new BrandRepository();
+
+		public BrandList()
+		{
+			InitializeComponent();
+
+			BindBrandList();
+		}
+
+        protected override void OnAppearing()
+        {
+			searchBar.Focus();
+        }
+
+        private async void BindBrandList()
+		{
+			var brandLitById = (await bRepository.GetBrandFromAPI("")).ToList();
+			brandLitById.Insert(0, new Brand { Brand_ID = "0", BrandName = "All Brands" });
+			brandList.ItemsSource = brandLitById;
+		}
+
+		async void searchBrand_TextChanged(object sender, TextChangedEventArgs e)
+		{
+			var brandLitById = (await bRepository.GetBrandFromAPI(e.NewTextValue)).ToList();
+			if (e.NewTextValue.StartsWith("All") || e.NewTextValue.Length == 0)
+			{
+				brandLitById.Insert(0, new Brand { Brand_ID = "0", BrandName = "All Brands" });
+			}
+			brandList.ItemsSource = brandLitById;
+		}
+
+		void brandList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+		{
+			if (e.SelectedItem != null)
+			{
+				BrandPopupModel.selectedBrandID = (e.SelectedItem as Brand).Brand_ID.ToString();
+				BrandPopupModel.selectedBrandName = (e.SelectedItem as Brand).BrandName.ToString();
+				Navigation.PopAsync();
+			}
+		}
+	}
+}
