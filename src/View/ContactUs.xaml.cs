@@ -2,13 +2,10 @@ using System;
 using System.Net.Http;
 
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 
 using TelmeNo.Model;
-using TelmeNo.Common;
 using TelmeNo.Contracts;
-using TelmeNo.UUID;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 

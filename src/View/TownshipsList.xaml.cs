@@ -4,12 +4,10 @@ using System.Net.Http;
 
 using Xamarin.Forms;
 using SQLite;
-using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 
 using TelmeNo.Model;
 using TelmeNo.Repositories;
-using TelmeNo.Common;
 
 namespace TelmeNo.View
 {

@@ -1,0 +1,10 @@
+using System;
+
+namespace TelmeNo
+{
+    public class RootPageMenuItem
+    {
+        public string Title { get; set; }
+        public Type TargetType { get; set; }
+    }
+}

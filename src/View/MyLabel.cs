@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace TelmeNo.View
+{
+    public class MyLabel : Label
+    {
+    }
+}
