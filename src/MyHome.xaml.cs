@@ -31,6 +31,7 @@ namespace TelmeNo
             InitializeComponent();
 
             CheckVersion();
+            CheckUpdatedAds();
 
             //If Category Entry is clicked, Invoke Method : catEntry_Focused
             var tapGestureCat = new TapGestureRecognizer();

@@ -21,7 +21,7 @@ namespace TelmeNo.Repositories
         public string StatusMessage { get; set; }
         private const string UrlAdsCatCount = "http://api.listings.example/api/KeyID=YOUR_API_KEY/cats-count/{0}/{1}/";
         private const string UrlAdsBizCat = "http://api.listings.example/api/KeyID=YOUR_API_KEY/cats/{0}/{1}/{2}/{3}";
-        private const string UrlAdsCount = "http://api.listings.example//api/KeyID=YOUR_API_KEY/modifiedcount/{0}/{1}/";
+        private const string UrlAdsCount = "http://api.listings.example/api/KeyID=YOUR_API_KEY/modifiedcount/{0}/{1}/";
         private const string UrlAdsBiz = "http://api.listings.example/api/KeyID=YOUR_API_KEY/modifieddate/{0}/{1}/{2}/{3}";
 
         const int adsCount = 500;

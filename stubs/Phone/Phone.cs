@@ -475,7 +475,7 @@ namespace TelmeNo.Phone
         public string GetMD5Hash(string input) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input))).ToLowerInvariant();
         public Color GetNamedColor(string name) => Color.Default;
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException("the phone stand-in loads no images");
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("the phone stand-in has no isolated storage");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new NoStore();
         public void QuitApplication() { }
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 20));
 
@@ -490,6 +490,17 @@ namespace TelmeNo.Phone
                 case NamedSize.Title: return 24;
                 default: return 14;
             }
+        }
+
+        // UriImageSource keeps its image cache here; the phone stand-in loads no images.
+        class NoStore : IIsolatedStorageFile
+        {
+            public Task CreateDirectoryAsync(string path) => Task.CompletedTask;
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(false);
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(false);
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => throw new FileNotFoundException(path);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => throw new NotSupportedException("no image cache");
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => throw new NotSupportedException("no image cache");
         }
 
         // Nothing here animates.
