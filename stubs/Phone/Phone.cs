@@ -255,6 +255,7 @@ namespace TelmeNo.Phone
                     break;
                 case ListView list:
                     var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+                    nodes.Add(new Node { Element = list, List = list });
                     for (int i = 0; i < items.Count; i++)
                     {
                         var rowNode = new Node { List = list, Row = i };
