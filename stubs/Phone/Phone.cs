@@ -35,6 +35,12 @@ namespace TelmeNo.Phone
             public int Row = -1;
         }
 
+        /// <summary>A command that the screen does not allow, such as a row that is not there.</summary>
+        class Mistake : Exception
+        {
+            public Mistake(string message) : base(message) { }
+        }
+
         class Screen : DeviceInfo
         {
             public override Size PixelScreenSize => new Size(1080, 1920);
@@ -87,6 +93,7 @@ namespace TelmeNo.Phone
             loop.Invoke(() =>
             {
                 try { Run(command.Trim()); }
+                catch (Exception mistake) when (mistake is Mistake || mistake is FormatException) { Say("[?] " + mistake.Message); }
                 catch (Exception ex) { Say("[error] " + ex.GetType().Name + ": " + ex.Message); }
                 return 0;
             });
@@ -292,14 +299,14 @@ namespace TelmeNo.Phone
         List<Node> OnScreen() => Nodes(Shown(true));
 
         ListView List() => OnScreen().Select(n => n.List).FirstOrDefault(l => l != null)
-            ?? throw new InvalidOperationException("no list on screen");
+            ?? throw new Mistake("no list on screen");
 
         T Nth<T>(string n) where T : Element
         {
             var all = OnScreen().Select(x => x.Element).OfType<T>().Distinct().ToList();
             var i = int.Parse(n) - 1;
             if (i < 0 || i >= all.Count)
-                throw new InvalidOperationException("no " + typeof(T).Name.ToLowerInvariant() + " " + n + " on screen");
+                throw new Mistake("no " + typeof(T).Name.ToLowerInvariant() + " " + n + " on screen");
             return all[i];
         }
 
@@ -308,7 +315,7 @@ namespace TelmeNo.Phone
         void Tap(IEnumerable<Node> nodes, string text)
         {
             var node = nodes.FirstOrDefault(n => Contains(n.Text, text))
-                ?? throw new InvalidOperationException("nothing to tap that shows \"" + text + "\"");
+                ?? throw new Mistake("nothing to tap that shows \"" + text + "\"");
             if (node.Element is Button button)
             {
                 ((IButtonController)button).SendClicked();
@@ -331,7 +338,7 @@ namespace TelmeNo.Phone
         {
             var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             if (index < 0 || index >= items.Count)
-                throw new InvalidOperationException("no row " + (index + 1));
+                throw new Mistake("no row " + (index + 1));
             list.NotifyRowTapped(index, items[index]);
         }
 
@@ -348,23 +355,23 @@ namespace TelmeNo.Phone
             }
             if (verb == "allow" || verb == "deny")
             {
-                var asked = permission ?? throw new InvalidOperationException("no permission asked");
+                var asked = permission ?? throw new Mistake("no permission asked");
                 permission = null;
                 asked.SetResult(verb == "allow" ? PermissionStatus.Granted : PermissionStatus.Denied);
                 return;
             }
             if (verb == "answer")
             {
-                var alert = alerts.FirstOrDefault() ?? throw new InvalidOperationException("no alert on screen");
+                var alert = alerts.FirstOrDefault() ?? throw new Mistake("no alert on screen");
                 var accept = alert.Accept != null && string.Equals(rest, alert.Accept, StringComparison.OrdinalIgnoreCase);
                 if (!accept && !string.Equals(rest, alert.Cancel, StringComparison.OrdinalIgnoreCase))
-                    throw new InvalidOperationException("the alert has no button \"" + rest + "\"");
+                    throw new Mistake("the alert has no button \"" + rest + "\"");
                 alerts.RemoveAt(0);
                 alert.SetResult(accept);
                 return;
             }
             if (WaitingForUser())
-                throw new InvalidOperationException("answer the alert first");
+                throw new Mistake("answer the alert first");
             switch (verb)
             {
                 case "tap":
@@ -396,11 +403,11 @@ namespace TelmeNo.Phone
                     Nth<Picker>(args[0]).SelectedIndex = int.Parse(args[1]) - 1;
                     break;
                 case "tab":
-                    var tabs = Tabs ?? throw new InvalidOperationException("no tabs on screen");
-                    tabs.CurrentPage = tabs.Children[int.Parse(rest) - 1];
+                    var tabs = Tabs ?? throw new Mistake("no tabs on screen");
+                    tabs.CurrentPage = tabs.Children.ElementAtOrDefault(int.Parse(rest) - 1) ?? throw new Mistake("no tab " + rest);
                     break;
                 case "menu":
-                    var root = Root ?? throw new InvalidOperationException("no menu on this page");
+                    var root = Root ?? throw new Mistake("no menu on this page");
                     root.IsPresented = true;
                     if (rest.Length > 0)
                         SelectRow(((RootPageMaster)root.Master).ListView, int.Parse(rest) - 1);
@@ -414,7 +421,7 @@ namespace TelmeNo.Phone
                 case "pinch":
                     var scale = double.Parse(rest, CultureInfo.InvariantCulture);
                     var pinched = OnScreen().Select(n => n.Element as Xamarin.Forms.View).FirstOrDefault(v => v?.Parent is Xamarin.Forms.View p && p.GestureRecognizers.OfType<PinchGestureRecognizer>().Any())
-                        ?? throw new InvalidOperationException("nothing to pinch on screen");
+                        ?? throw new Mistake("nothing to pinch on screen");
                     var container = (Xamarin.Forms.View)pinched.Parent;
                     var pinch = container.GestureRecognizers.OfType<PinchGestureRecognizer>().First();
                     pinch.SendPinchStarted(container, Point.Zero);
@@ -422,7 +429,7 @@ namespace TelmeNo.Phone
                     pinch.SendPinchEnded(container);
                     break;
                 default:
-                    throw new InvalidOperationException("unknown command \"" + verb + "\"");
+                    throw new Mistake("unknown command \"" + verb + "\"");
             }
         }
 
