@@ -56,7 +56,21 @@ namespace TelmeNo.Tests
             Assert.Contains("[alert] Information: Network is unavailable.", session.Do("tap Submit"));
             Assert.Equal(before, ApiStandIn.Listings.Count);
 
-            var thanks = session.Do("answer OK", "online", "tap Submit");
+            var proxy = HttpClient.DefaultProxy;
+            HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:1");
+            try
+            {
+                var failed = session.Do("answer OK", "online", "tap Submit");
+                Assert.Contains("[alert] Sorry: Your listing could not be sent. Please try again. (OK)", failed);
+                Assert.Contains("entry 1: Tea Corner", session.Do("answer OK"));
+            }
+            finally
+            {
+                HttpClient.DefaultProxy = proxy;
+            }
+            Assert.Equal(before, ApiStandIn.Listings.Count);
+
+            var thanks = session.Do("tap Submit");
             Assert.Contains("[alert] Thank you: Your listing has been sent. Listing ID: " + (before + 1) + " (OK)", thanks);
             var listing = ApiStandIn.Listings.Last();
             Assert.Equal("Tea Corner", (string)listing["business_name"]);
