@@ -23,6 +23,7 @@ namespace TelmeNo.Api
             var categories = data["categories"].AsArray();
             var townships = data["townships"].AsArray();
             var businesses = data["businesses"].AsArray();
+            JsonNode TownshipOf(JsonNode business) => townships.FirstOrDefault(t => Same(Text(t, "Township_ID"), Text(business, "Township_ID")));
 
             app.MapGet("/api/Categories", (string catName) => Json(categories.Where(c => Has(Text(c, "Name"), catName))));
             app.MapGet("/api/Township", (string name) => Json(townships.Where(t => Has(Text(t, "Name"), name))));
@@ -43,7 +44,7 @@ namespace TelmeNo.Api
                     var dto = b.DeepClone().AsObject();
                     dto.Remove("Categories");
                     dto.Remove("Modified");
-                    var township = townships.FirstOrDefault(t => Same(Text(t, "Township_ID"), Text(b, "Township_ID")));
+                    var township = TownshipOf(b);
                     dto["Township"] = Text(township, "Name");
                     dto["State"] = Text(township, "State");
                     var names = b["Categories"].AsArray().Select(c => categories.FirstOrDefault(k => Same(Text(k, "Category_ID"), (string)c))).Where(k => k != null).ToList();
@@ -114,7 +115,7 @@ namespace TelmeNo.Api
                     ["Address"] = Text(b, "Address"),
                     ["Emails"] = Text(b, "Emails"),
                     ["Township_ID"] = Text(b, "Township_ID"),
-                    ["Township"] = Text(townships.FirstOrDefault(t => Same(Text(t, "Township_ID"), Text(b, "Township_ID"))), "Name"),
+                    ["Township"] = Text(TownshipOf(b), "Name"),
                     ["Point"] = (decimal)b["Points"],
                     ["Website"] = Text(b["Website"]?[0], "URL"),
                     ["Logo"] = Text(b["Logo"]?[0], "src"),
@@ -133,6 +134,8 @@ namespace TelmeNo.Api
         static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
         static IResult Json(IEnumerable<JsonNode> nodes) =>
-            Results.Text(new JsonArray(nodes.Select(n => n.DeepClone()).ToArray()).ToJsonString(new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }), "application/json");
+            Results.Text(new JsonArray(nodes.Select(n => n.DeepClone()).ToArray()).ToJsonString(Unescaped), "application/json");
+
+        static readonly JsonSerializerOptions Unescaped = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
     }
 }
