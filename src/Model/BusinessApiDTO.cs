@@ -38,7 +38,7 @@ namespace TelmeNo.Model
 
         //Remove not-exist Logo,Website and Social map
         public string IsDefaultLogoVisible { get {
-                if (this.Logo != null)
+                if (this.Logo != null && this.Logo.Count > 0)
                 {
                     return Logo[0].src;
                 }
@@ -55,9 +55,9 @@ namespace TelmeNo.Model
             get
             {
 
-                if (this.Website != null)
+                if (this.Website != null && this.Website.Count > 0)
                 {
-                    if (Website[0].URL.Length != 0)
+                    if (!string.IsNullOrEmpty(Website[0].URL))
                     {
                         return "True";
                     }
@@ -78,9 +78,9 @@ namespace TelmeNo.Model
         {
             get
             {
-                if (this.SocialProfile != null)
+                if (this.SocialProfile != null && this.SocialProfile.Count > 0)
                 {
-                    if (!SocialProfile[0].URL.ToUpper().Contains("FACEBOOK"))
+                    if (SocialProfile[0].URL == null || !SocialProfile[0].URL.ToUpper().Contains("FACEBOOK"))
                     {
                         return "False";
                     }

@@ -83,12 +83,12 @@ namespace TelmeNo.Repositories
         public async Task<string> GetSearchResultAsync(string query, string page, string category_unique_id, string apiUrl)
         {
             HttpClient httpClient = this.CreateHttpClient();
-            var response = await httpClient.GetAsync(apiUrl + "search?query=" + query + "&page=" + page + "&category_unique_id=" + category_unique_id);
+            var response = await httpClient.GetAsync(apiUrl + "search?query=" + Uri.EscapeDataString(query ?? "") + "&page=" + page + "&category_unique_id=" + category_unique_id);
             if (response.IsSuccessStatusCode)
             {
                 return await response.Content.ReadAsStringAsync();
             }
-            return response.ReasonPhrase;
+            throw new HttpRequestException(response.ReasonPhrase);
         }
         #endregion  
     }

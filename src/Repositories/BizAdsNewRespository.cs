@@ -157,6 +157,7 @@ namespace TelmeNo.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
             return 0;
         }
@@ -179,7 +180,7 @@ namespace TelmeNo.Repositories
                     {
                         //Textual Detail
 
-                        var aStr = Regex.Split(item.PackageInfo.ToString(), "}, ");
+                        var aStr = Regex.Split((item.PackageInfo ?? "").ToString(), "}, ");
                         bObj = new Businesses();
 
                         bObj.Business_ID = item.Advertisement_ID;
@@ -277,6 +278,7 @@ namespace TelmeNo.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
             return 0;
         }
@@ -304,8 +306,8 @@ namespace TelmeNo.Repositories
             }catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
-            return 0;
         }
 
         /// <summary>
@@ -398,6 +400,7 @@ namespace TelmeNo.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
             return 0;
         }
@@ -438,6 +441,7 @@ namespace TelmeNo.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
             return 0;
         }
@@ -465,8 +469,8 @@ namespace TelmeNo.Repositories
             catch (Exception ex)
             {
                 StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                throw;
             }
-            return 0;
         }
 
         public async Task<int> SaveLastUpdatedDate(BackgroundSync item)

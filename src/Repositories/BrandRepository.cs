@@ -30,7 +30,7 @@ namespace TelmeNo.Repositories
             try
             {
                 var httpClient = CreateHttpClient();
-                var result = JsonConvert.DeserializeObject<IEnumerable<Brand>>(await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(brandName) ? "" : brandName)));
+                var result = JsonConvert.DeserializeObject<IEnumerable<Brand>>(await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(brandName) ? "" : Uri.EscapeDataString(brandName))));
                 return result;
             }
             catch (Exception ex)

@@ -48,10 +48,10 @@ namespace TelmeNo.Repositories
                 var test = string.Format(NewUrl, string.IsNullOrEmpty(bizName) ? "" : bizName, string.IsNullOrEmpty(catID) ? "" : catID, 
                                                      string.IsNullOrEmpty(tspID) ? "" : tspID, string.IsNullOrEmpty(brandName) ? "" : brandName, skipCount.ToString(), takeCount.ToString());
                 var t = JsonConvert.DeserializeObject<IEnumerable<BusinessApiDTO>>(await httpClient.GetStringAsync(string.Format(NewUrl, 
-                                                                                            string.IsNullOrEmpty(bizName) ? "" : bizName, 
+                                                                                            string.IsNullOrEmpty(bizName) ? "" : Uri.EscapeDataString(bizName), 
                                                                                             string.IsNullOrEmpty(catID) ? "" : (catID == "0" ? "" : catID), 
                                                                                             string.IsNullOrEmpty(tspID) ? "" : (tspID == "0" ? "" : tspID),
-                                                                                            string.IsNullOrEmpty(brandName) ? "" : brandName,
+                                                                                            string.IsNullOrEmpty(brandName) ? "" : Uri.EscapeDataString(brandName),
                                                                                             skipCount.ToString(), takeCount.ToString())));
                 if (t.ToList().Count > 0)
                     foreach (BusinessApiDTO result in t)
@@ -138,7 +138,7 @@ namespace TelmeNo.Repositories
             try
             {
                 var httpClient = CreateHttpClient();
-                var t = JsonConvert.DeserializeObject<IEnumerable<BusinessesDTO>>(await httpClient.GetStringAsync(string.Format(Url, String.IsNullOrEmpty(catID) ? " " : catID, String.IsNullOrEmpty(tspID) ? " " : tspID, String.IsNullOrEmpty(bizName) ? " " : bizName, inCludeAds.ToString(), skipCount.ToString(), takeCount.ToString())));
+                var t = JsonConvert.DeserializeObject<IEnumerable<BusinessesDTO>>(await httpClient.GetStringAsync(string.Format(Url, String.IsNullOrEmpty(catID) ? " " : catID, String.IsNullOrEmpty(tspID) ? " " : tspID, String.IsNullOrEmpty(bizName) ? " " : Uri.EscapeDataString(bizName), inCludeAds.ToString(), skipCount.ToString(), takeCount.ToString())));
                 if (t.ToList().Count > 0)
                     foreach (BusinessesDTO result in t)
                     {
@@ -158,14 +158,15 @@ namespace TelmeNo.Repositories
         {
             try
             {
-                var selectResult = (await conn.QueryAsync<BusinessesDTO>("SELECT B.Business_ID, B.Name, B.Address, B.Logo, B.Phones, B.Points, T.Name || ', ' || D.Name as Township  "
+                var result = await conn.QueryAsync<BusinessesDTO>("SELECT B.Business_ID, B.Name, B.Address, B.Logo, B.Phones, B.Points, T.Name || ', ' || D.Name as Township  "
                                                                     + "FROM Businesses B "
                                                                     + "INNER JOIN Townships T ON B.Township_ID = T.Township_ID "
                                                                     + "INNER JOIN Divisions D on T.Division_ID = D.Division_ID "
                                                                     + "INNER JOIN BusinessCategory BC ON B.Business_ID = BC.Business_ID AND BC.Category_ID = ? "
                                                                     + "ORDER BY B.Points DESC , B.Name ASC ",
                                                                     categoryID.ToUpper()
-                                                                                    )).Skip(itemCountPerPage * pageCount).Take(itemCountPerPage).ToList();
+                                                                                    );
+                var selectResult = result.Skip(itemCountPerPage * pageCount).Take(itemCountPerPage).ToList();
                 //add api date that exceeds local database count
                 if (selectResult.ToList().Count < itemCountPerPage)
                 {
@@ -174,7 +175,7 @@ namespace TelmeNo.Repositories
                     var takeCount = (itemCountPerPage - selectResult.ToList().Count);
                     if (CrossConnectivity.Current.IsConnected)
                     {
-                        return await GetBusinessFromAPI(selectResult, categoryID, "", "", 0, (itemCountPerPage * pageCount), takeCount);
+                        return await GetBusinessFromAPI(selectResult, categoryID, "", "", 0, Math.Max(0, itemCountPerPage * pageCount - result.Count), takeCount);
                     }
                 }
                 return selectResult;
@@ -243,7 +244,7 @@ namespace TelmeNo.Repositories
                     var takeCount = (itemCountPerPage - selectResult.ToList().Count);
                     if (CrossConnectivity.Current.IsConnected)
                     {
-                        return await GetBusinessFromAPI(selectResult, categoryID, "", name, 0, (itemCountPerPage * pageCount), takeCount);
+                        return await GetBusinessFromAPI(selectResult, categoryID, "", name, 0, Math.Max(0, itemCountPerPage * pageCount - result.Count), takeCount);
                     }
                 }
 
@@ -319,7 +320,7 @@ namespace TelmeNo.Repositories
                     var takeCount = (itemCountPerPage - selectResult.ToList().Count);
                     if (CrossConnectivity.Current.IsConnected)
                     {
-                        return await GetBusinessFromAPI(selectResult, categoryID, townshipID, name, 0, (itemCountPerPage * pageCount), takeCount);
+                        return await GetBusinessFromAPI(selectResult, categoryID, townshipID, name, 0, Math.Max(0, itemCountPerPage * pageCount - result.Count), takeCount);
                     }
                 }
 

@@ -57,7 +57,7 @@ namespace TelmeNo.Repositories
             {
 
                 var httpClient = CreateHttpClient();
-                string data = await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(catName) ? "" : catName));
+                string data = await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(catName) ? "" : Uri.EscapeDataString(catName)));
                 return JsonConvert.DeserializeObject<IEnumerable<Category>>(data);
 
             }

@@ -15,6 +15,8 @@ namespace TelmeNo.Repositories
     {
         const string Url = @"http://api.bizlisting.example/{0}/{1}";
 
+        public string StatusMessage { get; set; }
+
         public bool CheckConnection()
         {
             //Determine whether the current device is connected to the internet.
@@ -31,8 +33,15 @@ namespace TelmeNo.Repositories
             
             if (CrossConnectivity.Current.IsConnected)
             {
-                var httpClient = CreateHttpClient();
-                return JsonConvert.DeserializeObject<IEnumerable<MyYangonEvent>>(await httpClient.GetStringAsync(string.Format(Url, name, date)));
+                try
+                {
+                    var httpClient = CreateHttpClient();
+                    return JsonConvert.DeserializeObject<IEnumerable<MyYangonEvent>>(await httpClient.GetStringAsync(string.Format(Url, name, date)));
+                }
+                catch (Exception ex)
+                {
+                    StatusMessage = string.Format("Failed to retrieve data. {0}", ex.Message);
+                }
             }
             return Enumerable.Empty<MyYangonEvent>();
             

@@ -42,7 +42,7 @@ namespace TelmeNo.Repositories
             try
             {
                 var httpClient = CreateHttpClient();
-                var result = JsonConvert.DeserializeObject<IEnumerable<Township>>(await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(tspName) ? "" : tspName)));
+                var result = JsonConvert.DeserializeObject<IEnumerable<Township>>(await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(tspName) ? "" : Uri.EscapeDataString(tspName))));
                 return result;
             }
             catch(Exception ex)

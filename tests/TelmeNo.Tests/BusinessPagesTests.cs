@@ -56,18 +56,12 @@ namespace TelmeNo.Tests
             Assert.Contains("[alert] Information: Network is unavailable.", session.Do("tap Submit"));
             Assert.Equal(before, ApiStandIn.Listings.Count);
 
-            var proxy = HttpClient.DefaultProxy;
-            HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:1");
-            try
+            new Dropping("/").While(() =>
             {
                 var failed = session.Do("answer OK", "online", "tap Submit");
                 Assert.Contains("[alert] Sorry: Your listing could not be sent. Please try again. (OK)", failed);
                 Assert.Contains("entry 1: Tea Corner", session.Do("answer OK"));
-            }
-            finally
-            {
-                HttpClient.DefaultProxy = proxy;
-            }
+            });
             Assert.Equal(before, ApiStandIn.Listings.Count);
 
             var thanks = session.Do("tap Submit");
@@ -96,6 +90,20 @@ namespace TelmeNo.Tests
             {
             }
             Check();
+
+            // A sync whose counts or pages fail keeps its place, so that the next one brings them all.
+            foreach (var failing in new[] { new[] { "/modifiedcount/", "/cats-count/" }, new[] { "/modifieddate/", "/cats/" } })
+            {
+                new Dropping(failing).While(() =>
+                {
+                    using (var cut = new Session())
+                        folder = cut.Folder;
+                });
+                using (new Session(folder: folder))
+                {
+                }
+                Check();
+            }
 
             void Check()
             {

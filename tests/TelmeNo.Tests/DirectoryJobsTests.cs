@@ -81,6 +81,9 @@ namespace TelmeNo.Tests
             var jade = session.Do("type jade", "search");
             Assert.Equal(1, Rows(jade));
             Assert.Contains("row 1: Jade Hotel", jade);
+            var ampersand = session.Do("type B&B", "search");
+            Assert.Equal(1, Rows(ampersand));
+            Assert.Contains("row 1: Star B&B", ampersand);
             Assert.Equal(20, Rows(session.Do("type")));
             Assert.Equal(22, Rows(session.Do("scroll")));
             Assert.Contains("label: No record found!", session.Do("type zzz", "search"));
@@ -97,6 +100,8 @@ namespace TelmeNo.Tests
             Assert.Contains("[open] http://www.golden.example/\n", session.Do("row 1 web.png"));
             Assert.Contains("[open] http://facebook.example/goldenhotel\n", session.Do("row 1 fb.png"));
             Assert.Contains("[open] mailto:stay@golden.example?subject=&body=\n", session.Do("row 1 mail.png"));
+            // Empty lists, or an address that is null, show no button.
+            Assert.Contains("row 2: Speed Motors | Car Servicing | No. 32, Pyay Road | Mayangone Tsp, Yangon. | 09-555320 [guide_logo.jpg, call_now.png]\n", session.Do("back", "tap car_servicing"));
         }
 
         [Fact]
@@ -126,6 +131,12 @@ namespace TelmeNo.Tests
             var movies = session.Do("back", "tap my_yangon_flim");
             Assert.Contains("[alert] Movies: Currently, there is no movies. Please check back later. (OK)", movies);
             Assert.Contains("== My Yangon ==", session.Do("answer OK"));
+            new Dropping("/events/").While(() =>
+            {
+                var failed = session.Do("tap my_yangon_event");
+                Assert.DoesNotContain("[error]", failed);
+                Assert.Contains("[alert] Events: Currently, there is no events. Please check back later. (OK)", failed);
+            });
         }
 
         [Fact]

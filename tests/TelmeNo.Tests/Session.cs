@@ -23,6 +23,36 @@ namespace TelmeNo.Tests
         public void Dispose() => app.StopAsync().Wait();
     }
 
+    /// <summary>Sends the requests whose path holds one of the parts to a closed port, as a dropped
+    /// network would, and the rest through the proxy that was set before.</summary>
+    public sealed class Dropping : IWebProxy
+    {
+        readonly IWebProxy through = HttpClient.DefaultProxy;
+        readonly string[] parts;
+
+        public Dropping(params string[] parts) => this.parts = parts;
+
+        public ICredentials Credentials { get; set; }
+
+        public Uri GetProxy(Uri destination) => parts.Any(destination.AbsolutePath.Contains) ? new Uri("http://127.0.0.1:1") : through.GetProxy(destination);
+
+        public bool IsBypassed(Uri host) => false;
+
+        /// <summary>Does what the action does while these requests are dropped.</summary>
+        public void While(Action action)
+        {
+            HttpClient.DefaultProxy = this;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                HttpClient.DefaultProxy = through;
+            }
+        }
+    }
+
     [CollectionDefinition("app")]
     public class AppCollection : ICollectionFixture<ApiServer>
     {
