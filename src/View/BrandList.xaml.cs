@@ -38,6 +38,7 @@ namespace TelmeNo.View
 		async void searchBrand_TextChanged(object sender, TextChangedEventArgs e)
 		{
 			var brandLitById = (await bRepository.GetBrandFromAPI(e.NewTextValue)).ToList();
+			if (e.NewTextValue != searchBar.Text) return;
 			if (e.NewTextValue.StartsWith("All") || e.NewTextValue.Length == 0)
 			{
 				brandLitById.Insert(0, new Brand { Brand_ID = "0", BrandName = "All Brands" });

@@ -74,10 +74,10 @@ namespace TelmeNo.View
         }
 
 		/// <summary>
-		/// Callers don't await this, so rows arrive after the caller returns, appended in page
-		/// order.
+		/// The constructor and BindList don't await this, so rows arrive after they return; the
+		/// next-page timer awaits it.
 		/// </summary>
-		async void BindSearchList(string categoryID,int pageCount,string name)
+		async Task BindSearchList(string categoryID,int pageCount,string name)
 		{
 			var businesses = await businessRepository.GetBusinessAsyncApiByCategory (categoryID, pageCount,name);
 			// Only an empty first page shows a message; an empty later page just adds nothing.
@@ -112,13 +112,16 @@ namespace TelmeNo.View
             isLoading=true;
 
 			actLoading.IsRunning=true;
-			// Returning false makes the timer fire once. isLoading is cleared when the fetch
-			// starts, not when its rows arrive.
+			// Returning false makes the timer fire once. isLoading is cleared when the page's
+			// rows have arrived.
 			Device.StartTimer (TimeSpan.FromSeconds (2.0), () =>
 				{
-					BindSearchList (category_ID, page_count, searchBar.Text);
-					actLoading.IsRunning=false;
-					isLoading=false;
+					Device.BeginInvokeOnMainThread (async () =>
+						{
+							await BindSearchList (category_ID, page_count, searchBar.Text);
+							actLoading.IsRunning=false;
+							isLoading=false;
+						});
 					return false;
 				});
 			

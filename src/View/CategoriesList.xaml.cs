@@ -25,6 +25,7 @@ namespace TelmeNo.View
 		private async void searchCategory_TextChanged (object sender, Xamarin.Forms.TextChangedEventArgs e)
 		{
 			List<Category> lst = (await catRepository.GetAllCategoryAsyncApi(e.NewTextValue)).ToList();
+			if (e.NewTextValue != searchBar.Text) return;
 				if (e.NewTextValue.StartsWith("al") || e.NewTextValue.Length == 0) {
 					lst.Insert (0,
 						new Category () {

@@ -73,6 +73,7 @@ namespace TelmeNo.View
             catch (Exception)
             {
                 //Something went wrong
+                await DisplayAlert("Sorry", "Cannot call this number, try again.", "OK");
             }
         }
 	}

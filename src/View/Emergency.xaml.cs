@@ -69,6 +69,7 @@ namespace TelmeNo.View
             }
             catch (Exception)
             {
+                await DisplayAlert("Sorry", "Cannot call this number, try again.", "OK");
             }
         }
 

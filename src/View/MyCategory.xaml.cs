@@ -34,6 +34,7 @@ namespace TelmeNo.View
         private async void searchCategory_TextChanged(object sender, TextChangedEventArgs e)
         {
             var categories = await catRepository.GetAllCategoryAsyncApi(e.NewTextValue);
+            if (e.NewTextValue != searchBar.Text) return;
             categoryList.ItemsSource = categories;
         }
 

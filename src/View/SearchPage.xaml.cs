@@ -63,7 +63,7 @@ namespace TelmeNo.View
             await Navigation.PushModalAsync(new RootPageDetail());
         }
 
-        private async void BindSearchList()
+        private async Task BindSearchList()
         {
             // Get all  list by name and category			
             var slist = await businessRepository.GetBusinessAsyncApi(name, categoryID, townshipID, brand, page_count);
@@ -93,10 +93,13 @@ namespace TelmeNo.View
             actLoading.IsRunning = true;
             Device.StartTimer(TimeSpan.FromSeconds(2), () =>
             {
-                BindSearchList();
-                this.Title = "Done";
-                isLoading = false;
-                actLoading.IsRunning = false;
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await BindSearchList();
+                    this.Title = "Done";
+                    isLoading = false;
+                    actLoading.IsRunning = false;
+                });
                 return false;
             });
         }

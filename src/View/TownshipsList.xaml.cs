@@ -41,6 +41,7 @@ namespace TelmeNo.View
         async void searchTownship_TextChanged(object sender, TextChangedEventArgs e)
         {
             var allTownships = (await tspRepository.GetAllTownshipsAsyncApi(e.NewTextValue)).ToList();
+            if (e.NewTextValue != searchBar.Text) return;
 
             if (e.NewTextValue.StartsWith("al") || e.NewTextValue.Length == 0)
             {

@@ -3,6 +3,7 @@
 // back to it.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics.Tracing;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,11 +19,32 @@ namespace TelmeNo.Phone
             public Func<bool> Callback;
         }
 
+        /// <summary>Counts the web requests in flight, whose answers the app still waits for.</summary>
+        class Requests : EventListener
+        {
+            public int InFlight;
+
+            protected override void OnEventSourceCreated(EventSource source)
+            {
+                if (source.Name == "System.Net.Http")
+                    EnableEvents(source, EventLevel.Informational);
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs e)
+            {
+                if (e.EventName == "RequestStart")
+                    Interlocked.Increment(ref InFlight);
+                else if (e.EventName == "RequestStop")
+                    Interlocked.Decrement(ref InFlight);
+            }
+        }
+
         readonly object gate = new object();
         readonly Queue<Action> queue = new Queue<Action>();
         readonly List<Timer> timers = new List<Timer>();
         readonly Thread thread;
         readonly Action<Exception> crashed;
+        readonly Requests requests = new Requests();
         DateTime lastRun = DateTime.UtcNow;
         bool running, stopped;
         int operations;
@@ -77,8 +99,8 @@ namespace TelmeNo.Phone
         }
 
         /// <summary>
-        /// Waits until nothing is queued, no timer is pending, no async operation is running
-        /// (unless the app waits for the user) and nothing has run for half a second.
+        /// Waits until nothing is queued, no timer is pending, no async operation or web request is
+        /// running (unless the app waits for the user) and nothing has run for half a second.
         /// </summary>
         public void WaitIdle(Func<bool> waitingForUser, TimeSpan limit)
         {
@@ -89,7 +111,7 @@ namespace TelmeNo.Phone
                 {
                     if (queue.Count == 0 && timers.Count == 0 && !running
                         && DateTime.UtcNow - lastRun >= TimeSpan.FromMilliseconds(500)
-                        && (Volatile.Read(ref operations) <= 0 || waitingForUser()))
+                        && ((Volatile.Read(ref operations) <= 0 && Volatile.Read(ref requests.InFlight) <= 0) || waitingForUser()))
                         return;
                 }
                 Thread.Sleep(50);
@@ -98,6 +120,7 @@ namespace TelmeNo.Phone
 
         public void Stop()
         {
+            requests.Dispose();
             lock (gate)
             {
                 stopped = true;
