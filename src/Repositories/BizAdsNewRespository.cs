@@ -180,7 +180,7 @@ namespace TelmeNo.Repositories
                     {
                         //Textual Detail
 
-                        var aStr = Regex.Split((item.PackageInfo ?? "").ToString(), "}, ");
+                        var aStr = Regex.Split(item.PackageInfo ?? "", "}, ");
                         bObj = new Businesses();
 
                         bObj.Business_ID = item.Advertisement_ID;
@@ -211,16 +211,16 @@ namespace TelmeNo.Repositories
                             {
                                 string strTmp;
                                 if (i == 0){
-                                    strTmp = aStr[i].ToString();
+                                    strTmp = aStr[i];
                                     strTmp = strTmp.Substring(1, strTmp.Length - 1) + "}";                                  
                                 }
                                 else if (i + 1 == aStr.Length)
                                 {
-                                    strTmp = aStr[i].ToString().Substring(0, aStr[i].ToString().LastIndexOf("]"));
+                                    strTmp = aStr[i].Substring(0, aStr[i].LastIndexOf("]"));
                                 }
                                 else
                                 {
-                                    strTmp = aStr[i].ToString() + "}";                                    
+                                    strTmp = aStr[i] + "}";                                    
                                 }
 
                                 //Check values                             

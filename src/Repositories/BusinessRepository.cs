@@ -168,11 +168,11 @@ namespace TelmeNo.Repositories
                                                                                     );
                 var selectResult = result.Skip(itemCountPerPage * pageCount).Take(itemCountPerPage).ToList();
                 //add api date that exceeds local database count
-                if (selectResult.ToList().Count < itemCountPerPage)
+                if (selectResult.Count < itemCountPerPage)
                 {
-                    if (selectResult.ToList().Count == 0)
+                    if (selectResult.Count == 0)
                         selectResult = new List<BusinessesDTO>();
-                    var takeCount = (itemCountPerPage - selectResult.ToList().Count);
+                    var takeCount = (itemCountPerPage - selectResult.Count);
                     if (CrossConnectivity.Current.IsConnected)
                     {
                         return await GetBusinessFromAPI(selectResult, categoryID, "", "", 0, Math.Max(0, itemCountPerPage * pageCount - result.Count), takeCount);
@@ -237,11 +237,11 @@ namespace TelmeNo.Repositories
                      .Take(itemCountPerPage).ToList();
 
                 //add api date that exceeds local database count
-                if (selectResult.ToList().Count < itemCountPerPage)
+                if (selectResult.Count < itemCountPerPage)
                 {
-                    if (selectResult.ToList().Count == 0)
+                    if (selectResult.Count == 0)
                         selectResult = new List<BusinessesDTO>();
-                    var takeCount = (itemCountPerPage - selectResult.ToList().Count);
+                    var takeCount = (itemCountPerPage - selectResult.Count);
                     if (CrossConnectivity.Current.IsConnected)
                     {
                         return await GetBusinessFromAPI(selectResult, categoryID, "", name, 0, Math.Max(0, itemCountPerPage * pageCount - result.Count), takeCount);
@@ -313,11 +313,11 @@ namespace TelmeNo.Repositories
                      .Take(itemCountPerPage).ToList();
 
                 //add api date that exceeds local database count
-                if (selectResult.ToList().Count < itemCountPerPage)
+                if (selectResult.Count < itemCountPerPage)
                 {
-                    if (selectResult.ToList().Count == 0)
+                    if (selectResult.Count == 0)
                         selectResult = new List<BusinessesDTO>();
-                    var takeCount = (itemCountPerPage - selectResult.ToList().Count);
+                    var takeCount = (itemCountPerPage - selectResult.Count);
                     if (CrossConnectivity.Current.IsConnected)
                     {
                         return await GetBusinessFromAPI(selectResult, categoryID, townshipID, name, 0, Math.Max(0, itemCountPerPage * pageCount - result.Count), takeCount);
@@ -384,7 +384,7 @@ namespace TelmeNo.Repositories
                           + " WHERE BC.Business_ID = " + bussinessID.ToString() ?? "";
                 var result = await conn.QueryAsync<Categories>(query);
 
-                if (result.ToList().Count == 0)
+                if (result.Count == 0)
                 {
                     if (CrossConnectivity.Current.IsConnected)
                     {
@@ -417,7 +417,7 @@ namespace TelmeNo.Repositories
                           + " WHERE BC.Main=1 AND BC.Business_ID = " + bussinessID.ToString() ?? "";
                 var result = await conn.QueryAsync<Categories>(query);
 
-                if (result.ToList().Count == 0)
+                if (result.Count == 0)
                 {
                     if (CrossConnectivity.Current.IsConnected)
                     {

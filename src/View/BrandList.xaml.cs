@@ -50,8 +50,8 @@ namespace TelmeNo.View
 		{
 			if (e.SelectedItem != null)
 			{
-				BrandPopupModel.selectedBrandID = (e.SelectedItem as Brand).Brand_ID.ToString();
-				BrandPopupModel.selectedBrandName = (e.SelectedItem as Brand).BrandName.ToString();
+				BrandPopupModel.selectedBrandID = (e.SelectedItem as Brand).Brand_ID;
+				BrandPopupModel.selectedBrandName = (e.SelectedItem as Brand).BrandName;
 				Navigation.PopAsync();
 			}
 		}

@@ -182,7 +182,7 @@ namespace TelmeNo.View
 			{
 				if(websites != null)
 				{
-					website= bussines.Website[0].URL.Trim().ToString ();
+					website= bussines.Website[0].URL.Trim();
 					website = website.Replace ("https://", "").Replace ("http://", "");
 					website = website.Split(',')[0].Replace("https:","").Replace("http:","");
 				}
@@ -220,7 +220,7 @@ namespace TelmeNo.View
 			try
 			{
 				if(profiles != null){
-					 facebook = bussines.SocialProfile [0].URL.Trim().ToString();
+					 facebook = bussines.SocialProfile [0].URL.Trim();
 					facebook = facebook.Replace ("https://", "").Replace ("http://", "");
 					// Only the part before the first comma is opened.
 					facebook = facebook.Split(',')[0];

@@ -52,8 +52,8 @@ namespace TelmeNo.View
 		private void categoryList_ItemSelected (object sender, Xamarin.Forms.SelectedItemChangedEventArgs e)
 		{
 			if (e.SelectedItem != null) {
-				CategoryPopupModel.selectedCategoryID = ((Category)e.SelectedItem).Category_ID.ToString ();
-				CategoryPopupModel.selectedCategoryName = ((Category)e.SelectedItem).Name.ToString ();
+				CategoryPopupModel.selectedCategoryID = ((Category)e.SelectedItem).Category_ID;
+				CategoryPopupModel.selectedCategoryName = ((Category)e.SelectedItem).Name;
 				Navigation.PopAsync ();
 			}
 		}

@@ -34,12 +34,12 @@ namespace TelmeNo.View
         {
             this.lblPhone.GestureRecognizers.Add(new TapGestureRecognizer()
             {
-                Command = new Command(() => PhoneCall(this.lblPhone.Text.ToString()))
+                Command = new Command(() => PhoneCall(this.lblPhone.Text))
             });
 
             this.lblWS.GestureRecognizers.Add(new TapGestureRecognizer()
             {
-                Command = new Command(() => Device.OpenUri(new Uri(this.lblWS.Text.ToString())))
+                Command = new Command(() => Device.OpenUri(new Uri(this.lblWS.Text)))
             });
         }
 

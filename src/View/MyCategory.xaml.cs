@@ -61,7 +61,7 @@ namespace TelmeNo.View
             {
                 if (CrossConnectivity.Current.IsConnected)
                 {
-                    BusinessListPage selectedbusinesslist = new BusinessListPage(((Model.Category)e.SelectedItem).Category_ID.ToString(), ((Model.Category)e.SelectedItem).Name.ToString());
+                    BusinessListPage selectedbusinesslist = new BusinessListPage(((Model.Category)e.SelectedItem).Category_ID, ((Model.Category)e.SelectedItem).Name);
                     ((ListView)sender).SelectedItem = null;
                     Navigation.PushAsync(selectedbusinesslist);
                 }

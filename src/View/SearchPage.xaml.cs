@@ -136,7 +136,7 @@ namespace TelmeNo.View
             {
                 if (lstWebsite != null)
                 {
-                    url = lstWebsite[0].URL.Trim().ToString();
+                    url = lstWebsite[0].URL.Trim();
                     url = url.Replace("https://", "").Replace("http://", "");
                     url = url.Split(',')[0].Replace("https:", "").Replace("http:", "");
                 }
@@ -176,7 +176,7 @@ namespace TelmeNo.View
             {
                 if (lstFacebook != null)
                 {
-                    url = lstFacebook[0].URL.Trim().ToString();
+                    url = lstFacebook[0].URL.Trim();
                     url = url.Replace("https://", "").Replace("http://", "");
                     url = url.Split(',')[0];
                 }

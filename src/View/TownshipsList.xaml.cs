@@ -54,8 +54,8 @@ namespace TelmeNo.View
         {
             if (e.SelectedItem != null)
             {
-                TownshipPopupModel.selectedTownshipID = ((Township)e.SelectedItem).Township_ID.ToString();
-                TownshipPopupModel.selectedTownshipName = ((Township)e.SelectedItem).Name.ToString();
+                TownshipPopupModel.selectedTownshipID = ((Township)e.SelectedItem).Township_ID;
+                TownshipPopupModel.selectedTownshipName = ((Township)e.SelectedItem).Name;
 
                 Navigation.PopAsync();
             }
