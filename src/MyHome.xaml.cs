@@ -95,7 +95,6 @@ namespace TelmeNo
 
                 if (!string.IsNullOrEmpty(response.Version))
                 {
-                    var v = appVersionProvider.AppVersion;
                     if (appVersionProvider.AppVersion.ToUpper().Trim() != response.Version.ToUpper().Trim())
                     {
                         Device.BeginInvokeOnMainThread(async () => {

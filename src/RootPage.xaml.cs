@@ -17,9 +17,7 @@ namespace TelmeNo
 
             MasterPage.ListView.ItemSelected += ListView_ItemSelected;
             Title = "TelmeNo";
-            var page = new HomePage();
-
-			Detail = page;
+			Detail = new HomePage();
         }
 
         void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)

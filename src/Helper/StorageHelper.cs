@@ -7,8 +7,7 @@ namespace TelmeNo.Helper
 	{
 		public static string GetLocalDBPath()
 		{
-			var localPath = DependencyService.Get<IFileAccessHelper>().GetLocalFilePath("Directory.db3");
-			return localPath;
+			return DependencyService.Get<IFileAccessHelper>().GetLocalFilePath("Directory.db3");
 		}
 	}
 }

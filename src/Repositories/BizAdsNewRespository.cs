@@ -43,22 +43,10 @@ namespace TelmeNo.Repositories
                 if (CrossConnectivity.Current.IsConnected)
                 {
                     //Business										
-                    int bizTmpCnt= await conn.Table<Businesses>().CountAsync();
-                    int bizcatTmpCnt = await conn.Table<Model.BusinessCategory>().CountAsync();
-                    int r = await PostGetLastUpdatedBiz();
-                    BackgroundSync lud = await conn.Table<BackgroundSync>().Where(l => l.UpdatedType == 1).FirstOrDefaultAsync();                    
-
-                    int bizTmpCnt1 = await conn.Table<Businesses>().CountAsync();
-                    int bizcatTmpCnt1 = await conn.Table<Model.BusinessCategory>().CountAsync();
+                    await PostGetLastUpdatedBiz();
 
                     //Category Business
-                    int rBizCat = await PostGetLastUpdatedBizCat();
-                    BackgroundSync lud1 = await conn.Table<BackgroundSync>().Where(l => l.UpdatedType == 2).FirstOrDefaultAsync();
-
-                    int bizTmpCnt2 = await conn.Table<Businesses>().CountAsync();
-                    int bizcatTmpCnt2 = await conn.Table<Model.BusinessCategory>().CountAsync();
-
-                    return rBizCat;
+                    return await PostGetLastUpdatedBizCat();
                 }
             }
             catch (Exception ex)
@@ -172,7 +160,6 @@ namespace TelmeNo.Repositories
 
                     var content = await httpClient.GetStringAsync(string.Format(UrlAdsBiz,strFromDate,strToDate,skipCount,takeCount));
 
-                    Businesses bObj = new Businesses();
                     var items = JsonConvert.DeserializeObject<IEnumerable<AdsBiz>>(content);
                     List<Businesses> lstBusiness = new List<Businesses>();
 
@@ -181,7 +168,7 @@ namespace TelmeNo.Repositories
                         //Textual Detail
 
                         var aStr = Regex.Split(item.PackageInfo ?? "", "}, ");
-                        bObj = new Businesses();
+                        var bObj = new Businesses();
 
                         bObj.Business_ID = item.Advertisement_ID;
                         bObj.Name = (item.Name == null ? "" : item.Name);
@@ -286,8 +273,7 @@ namespace TelmeNo.Repositories
         public async Task<int> SaveItemAsync(Businesses item)
         {
             try{
-                Businesses biz = new Businesses();
-                biz = await conn.Table<Businesses>().Where(b => b.Business_ID == item.Business_ID).FirstOrDefaultAsync();
+                var biz = await conn.Table<Businesses>().Where(b => b.Business_ID == item.Business_ID).FirstOrDefaultAsync();
 
                 if (biz != null)
                 {
@@ -413,13 +399,12 @@ namespace TelmeNo.Repositories
 
                 var content = await httpClient.GetStringAsync(string.Format(UrlAdsBizCat,strFromDate,strToDate,skipCount,takeCount));
 
-                BusinessCategory bcObj = new BusinessCategory();
                 var items = JsonConvert.DeserializeObject<IEnumerable<BusinessCategory>>(content);
                 List<BusinessCategory> lstBusCat = new List<BusinessCategory>();
 
                 foreach (var item in items)
                 {
-                    bcObj = new BusinessCategory();
+                    var bcObj = new BusinessCategory();
 
                     bcObj.BizCat_ID = item.BizCat_ID;
                     bcObj.Business_ID = item.Business_ID;
@@ -450,8 +435,7 @@ namespace TelmeNo.Repositories
         {
             try
             {
-                BusinessCategory bc = new BusinessCategory();
-                bc = await conn.Table<BusinessCategory>().Where(b => b.BizCat_ID == item.BizCat_ID).FirstOrDefaultAsync();
+                var bc = await conn.Table<BusinessCategory>().Where(b => b.BizCat_ID == item.BizCat_ID).FirstOrDefaultAsync();
 
                 if(bc != null)
                 {

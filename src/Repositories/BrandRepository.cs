@@ -30,8 +30,7 @@ namespace TelmeNo.Repositories
             try
             {
                 var httpClient = CreateHttpClient();
-                var result = JsonConvert.DeserializeObject<IEnumerable<Brand>>(await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(brandName) ? "" : Uri.EscapeDataString(brandName))));
-                return result;
+                return JsonConvert.DeserializeObject<IEnumerable<Brand>>(await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(brandName) ? "" : Uri.EscapeDataString(brandName))));
             }
             catch (Exception ex)
             {

@@ -45,8 +45,6 @@ namespace TelmeNo.Repositories
             try
             {
                 var httpClient = CreateHttpClient();
-                var test = string.Format(NewUrl, string.IsNullOrEmpty(bizName) ? "" : bizName, string.IsNullOrEmpty(catID) ? "" : catID, 
-                                                     string.IsNullOrEmpty(tspID) ? "" : tspID, string.IsNullOrEmpty(brandName) ? "" : brandName, skipCount.ToString(), takeCount.ToString());
                 var t = JsonConvert.DeserializeObject<IEnumerable<BusinessApiDTO>>(await httpClient.GetStringAsync(string.Format(NewUrl, 
                                                                                             string.IsNullOrEmpty(bizName) ? "" : Uri.EscapeDataString(bizName), 
                                                                                             string.IsNullOrEmpty(catID) ? "" : (catID == "0" ? "" : catID), 

@@ -40,9 +40,7 @@ namespace TelmeNo.Repositories
             {
                 
                 var httpClient = CreateHttpClient();
-                var result = JsonConvert.DeserializeObject<CurrencyAPIResult>(await httpClient.GetStringAsync(Url));
-                    
-                return result;
+                return JsonConvert.DeserializeObject<CurrencyAPIResult>(await httpClient.GetStringAsync(Url));
             }
             catch (Exception ex)
             {

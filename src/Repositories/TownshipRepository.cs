@@ -42,8 +42,7 @@ namespace TelmeNo.Repositories
             try
             {
                 var httpClient = CreateHttpClient();
-                var result = JsonConvert.DeserializeObject<IEnumerable<Township>>(await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(tspName) ? "" : Uri.EscapeDataString(tspName))));
-                return result;
+                return JsonConvert.DeserializeObject<IEnumerable<Township>>(await httpClient.GetStringAsync(string.Format(Url, string.IsNullOrEmpty(tspName) ? "" : Uri.EscapeDataString(tspName))));
             }
             catch(Exception ex)
             {
@@ -58,8 +57,7 @@ namespace TelmeNo.Repositories
                 var query = string.Format("SELECT * FROM Townships WHERE Division_ID='DEBA42FF-8B7D-43B1-BF2C-828D8C8416F9' "
                                             +" OR Township_ID IN(SELECT DISTINCT Township_ID FROM Businesses) "
                                             + " ORDER BY Name ASC");
-                var result = await conn.QueryAsync<Townships>(query);
-                return result;
+                return await conn.QueryAsync<Townships>(query);
             }
             catch (Exception ex)
             {
@@ -74,8 +72,7 @@ namespace TelmeNo.Repositories
             {
                 var query = string.Format("SELECT * FROM Townships WHERE Division_ID='DEBA42FF-8B7D-43B1-BF2C-828D8C8416F9' "
                                             + " ORDER BY Name ASC");
-                var result = await conn.QueryAsync<Townships>(query);
-                return result;
+                return await conn.QueryAsync<Townships>(query);
             }
             catch (Exception ex)
             {
@@ -88,8 +85,7 @@ namespace TelmeNo.Repositories
         {
             try
             {
-                var result = await conn.Table<Townships>().Where(v => v.Name.ToUpper().Contains(name.ToUpper())).ToListAsync();
-                return result;
+                return await conn.Table<Townships>().Where(v => v.Name.ToUpper().Contains(name.ToUpper())).ToListAsync();
             }
             catch (Exception ex)
             {

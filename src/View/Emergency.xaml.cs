@@ -82,8 +82,7 @@ namespace TelmeNo.View
 
         public async Task<bool> OnAlertYesNoClicked()
         {
-            var answer = await DisplayAlert("Question?", "Are you sure to call this phone!", "Yes", "No");
-            return answer;
+            return await DisplayAlert("Question?", "Are you sure to call this phone!", "Yes", "No");
         }
     }
 }

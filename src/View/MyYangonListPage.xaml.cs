@@ -36,8 +36,7 @@ namespace TelmeNo.View
             {
                 // The date string has no zero padding, so month 3 and day 7 end in "-3-7".
                 var myYangonList = await myYangonRepository.GetAll(eventType, DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() + "-" + DateTime.Now.Day.ToString());
-                int count = myYangonList.Count();
-                if (count == 0)
+                if (myYangonList.Count() == 0)
                 {
                     await DisplayAlert(char.ToUpper(eventType[0]) + eventType.Substring(1), "Currently, there is no " + eventType + ".\n Please check back later.", "OK");
                     await Navigation.PopAsync();
