@@ -74,8 +74,8 @@ namespace TelmeNo
             {
                 btnFreeListing.IsVisible = true;
 
-                var vesRepository = new VersionRepository();
-                YDVersion response = await vesRepository.GetVersion();
+                var versionRepository = new VersionRepository();
+                YDVersion response = await versionRepository.GetVersion();
 
                 var appVersionProvider = DependencyService.Get<IAppVersionProvider>();
 

@@ -36,7 +36,7 @@ namespace TelmeNo.Repositories
             {
                 if (instance == null)
                 {
-                    throw new Exception("You must call Initialize before retrieving the singleton for the PersonRepository.");
+                    throw new Exception("You must call Initialize before retrieving the singleton for the BaseRepository.");
                 }
 
                 return instance;

@@ -13,12 +13,12 @@ namespace TelmeNo.View
 			InitializeComponent ();
 
             //Make the text label clickable
-            var MMRDrsLabel= new TapGestureRecognizer();
-            MMRDrsLabel.Tapped += (s, e) => {
+            var tapMMRDrs= new TapGestureRecognizer();
+            tapMMRDrs.Tapped += (s, e) => {
 				Device.OpenUri(new Uri("http://www.mmrdrs.example"));
             };
 			// add to object, which was defined in .xaml file
-			lblmmrd.GestureRecognizers.Add(MMRDrsLabel);
+			lblmmrd.GestureRecognizers.Add(tapMMRDrs);
 
 
 

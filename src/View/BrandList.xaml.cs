@@ -30,20 +30,20 @@ namespace TelmeNo.View
 
         private async void BindBrandList()
 		{
-			var brandLitById = (await bRepository.GetBrandFromAPI("")).ToList();
-			brandLitById.Insert(0, new Brand { Brand_ID = "0", BrandName = "All Brands" });
-			brandList.ItemsSource = brandLitById;
+			var brands = (await bRepository.GetBrandFromAPI("")).ToList();
+			brands.Insert(0, new Brand { Brand_ID = "0", BrandName = "All Brands" });
+			brandList.ItemsSource = brands;
 		}
 
 		async void searchBrand_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			var brandLitById = (await bRepository.GetBrandFromAPI(e.NewTextValue)).ToList();
+			var brands = (await bRepository.GetBrandFromAPI(e.NewTextValue)).ToList();
 			if (e.NewTextValue != searchBar.Text) return;
 			if (e.NewTextValue.StartsWith("All") || e.NewTextValue.Length == 0)
 			{
-				brandLitById.Insert(0, new Brand { Brand_ID = "0", BrandName = "All Brands" });
+				brands.Insert(0, new Brand { Brand_ID = "0", BrandName = "All Brands" });
 			}
-			brandList.ItemsSource = brandLitById;
+			brandList.ItemsSource = brands;
 		}
 
 		void brandList_ItemSelected(object sender, SelectedItemChangedEventArgs e)

@@ -97,11 +97,11 @@ namespace TelmeNo.View
 
 			// Each entry's Township is rewritten once before it is added, e.g. "A" with State "B"
 			// becomes "A Tsp, B.".
-			foreach(var by in businesses)
+			foreach(var business in businesses)
 			{
-				by.Township = by.Township+" Tsp, "+by.State+".";
+				business.Township = business.Township+" Tsp, "+business.State+".";
 
-				lstBussiness.Add (by);
+				lstBussiness.Add (business);
 			}
 
 		}
@@ -149,9 +149,9 @@ namespace TelmeNo.View
 
 		}
 
-		void SearchBar_CancelButtonClick (object sender, EventArgs e)
+		void SearchBar_TextChanged (object sender, EventArgs e)
 		{
-			// Wired to TextChanged, so the list reloads only when the text becomes empty.
+			// The list reloads only when the text becomes empty.
 			if (searchBar.Text == "") {
 				BindList ();
 			}
@@ -166,9 +166,9 @@ namespace TelmeNo.View
 		{
 			// Clearing SelectedItem below raises this event again with null, which returns here.
 			if (e.SelectedItem == null) {return;}
-            BussinessDetailsPage templatesPage = new BussinessDetailsPage ((BusinessApiDTO)e.SelectedItem, this.Title);
+            BussinessDetailsPage detailsPage = new BussinessDetailsPage ((BusinessApiDTO)e.SelectedItem, this.Title);
             ((ListView)sender).SelectedItem = null;
-            Navigation.PushAsync (templatesPage);
+            Navigation.PushAsync (detailsPage);
 		}
 
         void OnTapGestureRecognizerTappedWebsite (object sender, EventArgs e)

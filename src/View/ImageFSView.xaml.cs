@@ -13,8 +13,8 @@ namespace TelmeNo.View
 		public ImageFSView(Photo sPhoto,List<Photo> phoList)
 		{
 			InitializeComponent ();
-			double s = App.DisplayScreenHeight;
-			bImg.HeightRequest = (s*.75);
+			double screenHeight = App.DisplayScreenHeight;
+			bImg.HeightRequest = (screenHeight*.75);
 			bImg.Aspect = Aspect.AspectFit;
 			bImg.Source = new UriImageSource
 			{
@@ -23,11 +23,11 @@ namespace TelmeNo.View
 				CacheValidity = new TimeSpan(5, 0, 0, 0)
 			};
 
-			slImage.HeightRequest = (s*.25);
+			slImage.HeightRequest = (screenHeight*.25);
 			if (phoList !=null) {
 				foreach (Photo p in phoList) {
-					Image i = new Image ();
-					i.Source = new UriImageSource
+					Image image = new Image ();
+					image.Source = new UriImageSource
 					{
 						Uri = new Uri(p.src.Trim()),
 						CachingEnabled = true,
@@ -42,9 +42,9 @@ namespace TelmeNo.View
 							CacheValidity = new TimeSpan(5, 0, 0, 0)
 						};
 					};
-					i.VerticalOptions = LayoutOptions.FillAndExpand;
-					i.GestureRecognizers.Add (tapGestureRecognizer);
-					slImage.Children.Add(new PinchToZoomContainer (){ Content = i});
+					image.VerticalOptions = LayoutOptions.FillAndExpand;
+					image.GestureRecognizers.Add (tapGestureRecognizer);
+					slImage.Children.Add(new PinchToZoomContainer (){ Content = image});
 				}
 			}
 		}
